@@ -4,7 +4,6 @@ using COSystemLib;
 using COSystemLib.Base;
 using ObteLix.Home.Lock.Entity;
 using ObteLix.Home.Common;
-using ObteLix.Home.Hardware.Entity;
 
 namespace ObteLix.Home.Lock.Dao
 {
