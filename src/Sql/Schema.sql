@@ -167,6 +167,32 @@ CREATE TABLE Home_VerifyCode(
     CreateDate DATETIME NOT NULL
 )
 
+CREATE TABLE Home_LockLocalUser(
+    ID BIGINT IDENTITY(1,1) PRIMARY KEY,
+    TFCardID BIGINT NOT NULL,
+    LockLocalUserID BIGINT NOT NULL,
+    LockOpenType VARCHAR(10) NOT NULL,
+    LocalUserStatus TINYINT,
+    LocalUserRight TINYINT,
+    ValidityDate VARCHAR(20),
+    CardNoLength INT,
+    CardNo VARCHAR(100),
+    MemberID BIGINT NOT NULL DEFAULT 0,
+    CreateDate DATETIME,
+    CreateUserID BIGINT
+)
+
+CREATE TABLE Home_MemberPush(
+    ID BIGINT IDENTITY(1,1) PRIMARY KEY,
+    MemberID BIGINT NOT NULL,
+    TFCardID BIGINT NOT NULL,
+    PushType INT NOT NULL,
+    PushInfoNo INT NOT NULL,
+    IsPush TINYINT NOT NULL,
+    UpdateDate DATETIME,
+    UpdateUserID BIGINT
+)
+
 CREATE TABLE Home_LockErrorReport(
     ID BIGINT IDENTITY(1,1) PRIMARY KEY,
     MemberID BIGINT NOT NULL,
@@ -220,4 +246,374 @@ INSERT INTO System_ParamValue(ParamTypeID,ParamValueID,ParamValue,ParamValueName
 INSERT INTO Home_AlarmInfo(InfoType,InfoTypeName,InfoLevel,InfoStatus0Name,InfoStatus1Name,IsAlarm) VALUES (1,N'门未关',1,N'门已关',N'门未关',1)
 INSERT INTO Home_AlarmInfo(InfoType,InfoTypeName,InfoLevel,InfoStatus0Name,InfoStatus1Name,IsAlarm) VALUES (2,N'电池电量',1,N'电量正常',N'电量低',1)
 INSERT INTO Home_AlarmInfo(InfoType,InfoTypeName,InfoLevel,InfoStatus0Name,InfoStatus1Name,IsAlarm) VALUES (3,N'防撬',2,N'正常',N'被撬',1)
+GO
+
+-- The procedures that LockAPI calls. On failure a procedure selects its message and returns -1;
+-- on success it selects its result, if any, and returns 1.
+CREATE PROCEDURE Home_Lock_Login
+    @MobilePhone VARCHAR(100),
+    @PassWord VARCHAR(100)
+AS
+BEGIN
+    SET NOCOUNT ON
+    IF NOT EXISTS (SELECT 1 FROM Home_AppUser WHERE Account = @MobilePhone AND Password = @PassWord)
+    BEGIN
+        SELECT N'手机号或密码错误！'
+        RETURN -1
+    END
+    SELECT a.AppUserID, a.Account, a.MemberID, m.MemberName, m.MemberType, m.FamilyID, a.AppCertificate, a.AppPublicKey
+    FROM Home_AppUser a
+        LEFT JOIN Home_FamilyMember m ON m.MemberID = a.MemberID
+    WHERE a.Account = @MobilePhone AND a.Password = @PassWord
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE Home_Lock_Register
+    @MobilePhone VARCHAR(100),
+    @PassWord VARCHAR(100)
+AS
+BEGIN
+    SET NOCOUNT ON
+    IF EXISTS (SELECT 1 FROM Home_AppUser WHERE Account = @MobilePhone)
+    BEGIN
+        SELECT N'该手机号已注册！'
+        RETURN -1
+    END
+    DECLARE @MemberID BIGINT = 0
+    SELECT @MemberID = MemberID FROM Home_FamilyMember WHERE MobilePhone = @MobilePhone
+    INSERT INTO Home_AppUser(Account,Password,MemberID,RegisterDate)
+    VALUES (@MobilePhone,@PassWord,@MemberID,GETDATE())
+    DECLARE @AppUserID BIGINT
+    SET @AppUserID = @@IDENTITY
+    UPDATE Home_FamilyMember SET IsOpenApp = 1 WHERE MemberID = @MemberID
+    SELECT AppUserID, Account, MemberID FROM Home_AppUser WHERE AppUserID = @AppUserID
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE Home_Lock_ModifyPassword
+    @MobilePhone VARCHAR(100),
+    @PassWord VARCHAR(100),
+    @NewPassWord VARCHAR(100)
+AS
+BEGIN
+    SET NOCOUNT ON
+    IF NOT EXISTS (SELECT 1 FROM Home_AppUser WHERE Account = @MobilePhone AND Password = @PassWord)
+    BEGIN
+        SELECT N'原密码错误！'
+        RETURN -1
+    END
+    UPDATE Home_AppUser SET Password = @NewPassWord WHERE Account = @MobilePhone
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE Home_Lock_GetVerifyCode
+    @MobilePhone VARCHAR(20),
+    @VerificationCode VARCHAR(10)
+AS
+BEGIN
+    SET NOCOUNT ON
+    IF NOT EXISTS (SELECT 1 FROM Home_AppUser WHERE Account = @MobilePhone)
+    BEGIN
+        SELECT N'该手机号未注册！'
+        RETURN -1
+    END
+    IF EXISTS (SELECT 1 FROM Home_VerifyCode WHERE MobilePhone = @MobilePhone)
+        UPDATE Home_VerifyCode SET VerificationCode = @VerificationCode, CreateDate = GETDATE() WHERE MobilePhone = @MobilePhone
+    ELSE
+        INSERT INTO Home_VerifyCode(MobilePhone,VerificationCode,CreateDate) VALUES (@MobilePhone,@VerificationCode,GETDATE())
+    RETURN 1
+END
+GO
+
+-- A code is good for 10 minutes (10 / 1440 of a day).
+CREATE PROCEDURE Home_Lock_ResetPassword
+    @MobilePhone VARCHAR(20),
+    @VerificationCode VARCHAR(20),
+    @Password VARCHAR(100)
+AS
+BEGIN
+    SET NOCOUNT ON
+    IF NOT EXISTS (SELECT 1 FROM Home_VerifyCode WHERE MobilePhone = @MobilePhone AND VerificationCode = @VerificationCode AND CreateDate > GETDATE() - 10 / 1440.0)
+    BEGIN
+        SELECT N'验证码错误或已过期！'
+        RETURN -1
+    END
+    UPDATE Home_AppUser SET Password = @Password WHERE Account = @MobilePhone
+    DELETE FROM Home_VerifyCode WHERE MobilePhone = @MobilePhone
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE Home_Lock_HomeQueryUserInfo
+    @MobilePhone VARCHAR(100)
+AS
+BEGIN
+    SET NOCOUNT ON
+    IF NOT EXISTS (SELECT 1 FROM Home_FamilyMember WHERE MobilePhone = @MobilePhone)
+    BEGIN
+        SELECT N'该用户不存在！'
+        RETURN -1
+    END
+    SELECT m.MemberID, m.FamilyID, m.MemberType, m.MemberName, m.IDType, m.IDNumber, m.Gender, m.MobilePhone, m.Relation,
+           m.IsOpenApp, m.IsLockLocalUser, m.IsCanOpenDoorLock, f.FamilyAddress, f.FamilyPhone
+    FROM Home_FamilyMember m
+        LEFT JOIN Home_Family f ON f.FamilyID = m.FamilyID
+    WHERE m.MobilePhone = @MobilePhone
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE Home_Lock_HomeModifyUserInfo
+    @MobilePhone VARCHAR(100),
+    @MemberName VARCHAR(100),
+    @IDType VARCHAR(100),
+    @IDNumber VARCHAR(100),
+    @Gender TINYINT,
+    @Relation VARCHAR(100)
+AS
+BEGIN
+    SET NOCOUNT ON
+    IF NOT EXISTS (SELECT 1 FROM Home_FamilyMember WHERE MobilePhone = @MobilePhone)
+    BEGIN
+        SELECT N'该用户不存在！'
+        RETURN -1
+    END
+    UPDATE Home_FamilyMember
+    SET MemberName = @MemberName, IDType = @IDType, IDNumber = @IDNumber, Gender = @Gender, Relation = @Relation
+    WHERE MobilePhone = @MobilePhone
+    SELECT * FROM Home_FamilyMember WHERE MobilePhone = @MobilePhone
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE Home_Lock_HomeAddCertInfo
+    @MobilePhone VARCHAR(100),
+    @AppCertificate VARCHAR(MAX),
+    @AppPublicKey VARCHAR(1000)
+AS
+BEGIN
+    SET NOCOUNT ON
+    IF NOT EXISTS (SELECT 1 FROM Home_AppUser WHERE Account = @MobilePhone)
+    BEGIN
+        SELECT N'该手机号未注册！'
+        RETURN -1
+    END
+    UPDATE Home_AppUser SET AppCertificate = @AppCertificate, AppPublicKey = @AppPublicKey WHERE Account = @MobilePhone
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE Home_Lock_HomeDeleteFamily
+    @MainMemberMobilePhone VARCHAR(100),
+    @MobilePhone VARCHAR(100)
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @MemberID BIGINT
+    SELECT @MemberID = m.MemberID
+    FROM Home_FamilyMember m
+        JOIN Home_FamilyMember h ON h.FamilyID = m.FamilyID AND h.MemberID <> m.MemberID
+    WHERE h.MobilePhone = @MainMemberMobilePhone AND h.MemberType = 1 AND m.MobilePhone = @MobilePhone
+    IF @MemberID IS NULL
+    BEGIN
+        SELECT N'该成员不是您的家庭成员！'
+        RETURN -1
+    END
+    DELETE FROM Home_FamilyMember_Re_Lock WHERE MemberID = @MemberID
+    DELETE FROM Home_MemberPush WHERE MemberID = @MemberID
+    UPDATE Home_AppUser SET MemberID = 0 WHERE MemberID = @MemberID
+    UPDATE Home_LockLocalUser SET MemberID = 0 WHERE MemberID = @MemberID
+    DELETE FROM Home_FamilyMember WHERE MemberID = @MemberID
+    RETURN 1
+END
+GO
+
+-- OperationType 1 adds a member to the master's family, as FamilyMemberDao.Add does; 2 deletes one.
+CREATE PROCEDURE Home_Lock_HomeAddFamily
+    @MainMemberMobilePhone VARCHAR(100),
+    @MobilePhone VARCHAR(100),
+    @MemberName VARCHAR(100),
+    @IDType VARCHAR(100),
+    @IDNumber VARCHAR(100),
+    @Gender TINYINT,
+    @Relation VARCHAR(100),
+    @IsCanOpenDoorLock TINYINT,
+    @OperationType TINYINT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @FamilyID BIGINT
+    DECLARE @MasterID BIGINT
+    SELECT @FamilyID = FamilyID, @MasterID = MemberID FROM Home_FamilyMember WHERE MobilePhone = @MainMemberMobilePhone AND MemberType = 1
+    IF @MasterID IS NULL
+    BEGIN
+        SELECT N'户主不存在！'
+        RETURN -1
+    END
+    IF @OperationType = 2
+    BEGIN
+        DECLARE @Result INT
+        EXEC @Result = Home_Lock_HomeDeleteFamily @MainMemberMobilePhone, @MobilePhone
+        RETURN @Result
+    END
+    IF @OperationType <> 1
+    BEGIN
+        SELECT N'操作类型错误！'
+        RETURN -1
+    END
+    IF EXISTS (SELECT 1 FROM Home_FamilyMember WHERE MobilePhone = @MobilePhone)
+    BEGIN
+        SELECT N'该手机号码已被注册！'
+        RETURN -1
+    END
+    DECLARE @IsOpenApp TINYINT = 0
+    IF EXISTS (SELECT 1 FROM Home_AppUser WHERE Account = @MobilePhone)
+        SET @IsOpenApp = 1
+    INSERT INTO Home_FamilyMember(FamilyID,MemberType,MemberName,IDType,IDNumber,Gender,MobilePhone,IsOpenApp,IsLockLocalUser,Relation,IsCanOpenDoorLock)
+    VALUES (@FamilyID,0,@MemberName,@IDType,@IDNumber,@Gender,@MobilePhone,@IsOpenApp,0,@Relation,@IsCanOpenDoorLock)
+    DECLARE @MemberID BIGINT
+    SET @MemberID = @@IDENTITY
+    IF @IsOpenApp = 1
+        UPDATE Home_AppUser SET MemberID = @MemberID WHERE Account = @MobilePhone
+    IF @IsCanOpenDoorLock = 1
+        INSERT INTO Home_FamilyMember_Re_Lock(MemberID,LockID)
+        SELECT @MemberID, LockID FROM Home_FamilyMember_Re_Lock WHERE MemberID = @MasterID
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE Home_Lock_HomeQueryFamily
+    @MainMemberMobilePhone VARCHAR(100),
+    @TFCardID BIGINT,
+    @IsBindMember TINYINT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @FamilyID BIGINT
+    SELECT @FamilyID = FamilyID FROM Home_FamilyMember WHERE MobilePhone = @MainMemberMobilePhone AND MemberType = 1
+    IF @FamilyID IS NULL
+    BEGIN
+        SELECT N'户主不存在！'
+        RETURN -1
+    END
+    SELECT t.*
+    FROM
+    (
+        SELECT m.MemberID, m.MemberName, m.MobilePhone, m.MemberType, m.IDType, m.IDNumber, m.Gender, m.Relation,
+               m.IsOpenApp, m.IsLockLocalUser, m.IsCanOpenDoorLock,
+               CASE WHEN EXISTS (SELECT 1 FROM Home_FamilyMember_Re_Lock r JOIN Home_Lock l ON l.LockID = r.LockID
+                                 WHERE r.MemberID = m.MemberID AND l.TFCardID = @TFCardID) THEN 1 ELSE 0 END AS IsBind
+        FROM Home_FamilyMember m
+        WHERE m.FamilyID = @FamilyID
+    ) t
+    WHERE @IsBindMember <> 1 OR t.IsBind = 1
+    ORDER BY t.MemberType DESC, t.MemberID
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE Home_Lock_HomeQueryLockInfo
+    @MobilePhone VARCHAR(100)
+AS
+BEGIN
+    SET NOCOUNT ON
+    IF NOT EXISTS (SELECT 1 FROM Home_FamilyMember WHERE MobilePhone = @MobilePhone)
+    BEGIN
+        SELECT N'该用户不存在！'
+        RETURN -1
+    END
+    SELECT l.LockID, l.TFCardID, l.LockName, l.LockNumber, l.DoorLockStatus, l.DoorLockValidStatus, l.ControlStatus,
+           l.DoorLockStatus1, l.DoorLockValidStatus1, l.DoorLockStatus2, l.DoorLockValidStatus2, t.LockType,
+           c.ZigbeeNetID, c.ZigbeeID, ct.TFCardID AS ControllerTFCardID, ct.IPAddress, ct.Port
+    FROM Home_FamilyMember m
+        JOIN Home_FamilyMember_Re_Lock r ON r.MemberID = m.MemberID
+        JOIN Home_Lock l ON l.LockID = r.LockID
+        JOIN Home_TFCard c ON c.TFCardID = l.TFCardID
+        JOIN Home_Controller ct ON ct.ControllerID = l.ControllerID
+        LEFT JOIN Home_LockType t ON t.LockTypeID = l.LockTypeID
+    WHERE m.MobilePhone = @MobilePhone
+    ORDER BY l.LockID
+    RETURN 1
+END
+GO
+
+-- The check of the procedures that the app calls for one lock: the member exists and is linked to it.
+CREATE PROCEDURE Home_Lock_CheckMemberLock
+    @MobilePhone VARCHAR(100),
+    @TFCardID BIGINT
+AS
+BEGIN
+    SET NOCOUNT ON
+    IF NOT EXISTS (SELECT 1 FROM Home_FamilyMember WHERE MobilePhone = @MobilePhone)
+    BEGIN
+        SELECT N'该用户不存在！'
+        RETURN -1
+    END
+    IF NOT EXISTS (SELECT 1 FROM Home_FamilyMember m
+                       JOIN Home_FamilyMember_Re_Lock r ON r.MemberID = m.MemberID
+                       JOIN Home_Lock l ON l.LockID = r.LockID
+                   WHERE m.MobilePhone = @MobilePhone AND l.TFCardID = @TFCardID)
+    BEGIN
+        SELECT N'您没有该门锁的权限！'
+        RETURN -1
+    END
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE Home_Lock_HomeModifyLockInfo
+    @MobilePhone VARCHAR(100),
+    @TFCardID BIGINT,
+    @LockName VARCHAR(500)
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @Allowed INT
+    EXEC @Allowed = Home_Lock_CheckMemberLock @MobilePhone, @TFCardID
+    IF @Allowed < 0
+        RETURN -1
+    UPDATE Home_Lock SET LockName = @LockName WHERE TFCardID = @TFCardID
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE Home_Lock_HomeQueryLockCurStatus
+    @MobilePhone VARCHAR(100),
+    @TFCardID BIGINT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @Allowed INT
+    EXEC @Allowed = Home_Lock_CheckMemberLock @MobilePhone, @TFCardID
+    IF @Allowed < 0
+        RETURN -1
+    SELECT TFCardID, LockName, DoorLockStatus, DoorLockValidStatus, DoorLockStatus1, DoorLockValidStatus1,
+           DoorLockStatus2, DoorLockValidStatus2, ControlStatus, AnalogValid1, AnalogValue1, AnalogValid2, AnalogValue2,
+           AnalogValid3, AnalogValue3, AnalogValid4, AnalogValue4, LastOpenTime
+    FROM Home_Lock
+    WHERE TFCardID = @TFCardID
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE Home_Lock_AddLockErrorReport
+    @MobilePhone VARCHAR(20),
+    @LockErrorContent NVARCHAR(4000)
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @MemberID BIGINT
+    SELECT @MemberID = MemberID FROM Home_FamilyMember WHERE MobilePhone = @MobilePhone
+    IF @MemberID IS NULL
+    BEGIN
+        SELECT N'该用户不存在！'
+        RETURN -1
+    END
+    INSERT INTO Home_LockErrorReport(MemberID,TFCardID,LockErrorContent,BStatus,OpDate,OpUserID)
+    VALUES (@MemberID,0,@LockErrorContent,0,GETDATE(),0)
+    RETURN 1
+END
 GO
