@@ -193,6 +193,43 @@ CREATE TABLE Home_MemberPush(
     UpdateUserID BIGINT
 )
 
+CREATE TABLE Home_LockOpenHistory(
+    ID BIGINT IDENTITY(1,1) PRIMARY KEY,
+    TFCardID BIGINT NOT NULL,
+    MemberID BIGINT NOT NULL DEFAULT 0,
+    LockLocalUserID BIGINT,
+    LockOpenType VARCHAR(10),
+    OpenTime DATETIME,
+    DoorLockValidStatus VARCHAR(10),
+    DoorLockStatusBefore VARCHAR(10),
+    DoorLockStatusChange VARCHAR(10),
+    DoorLockStatusAfter VARCHAR(10),
+    IsGPRS TINYINT,
+    CreateDate DATETIME,
+    CreateUserID BIGINT
+)
+
+CREATE TABLE Home_LockStatusPush(
+    ID BIGINT IDENTITY(1,1) PRIMARY KEY,
+    TFCardID BIGINT NOT NULL,
+    MemberID BIGINT NOT NULL,
+    PushType INT NOT NULL,
+    PushInfoNo INT NOT NULL,
+    PushContent VARCHAR(1000),
+    CreateDate DATETIME,
+    CreateUserID BIGINT
+)
+
+CREATE TABLE Home_AnalogHistory(
+    ID BIGINT IDENTITY(1,1) PRIMARY KEY,
+    TFCardID BIGINT NOT NULL,
+    AnalogNo INT NOT NULL,
+    ValueStatus TINYINT,
+    AnalogValue DECIMAL(18,2),
+    CreateDate DATETIME,
+    CreateUserID BIGINT
+)
+
 CREATE TABLE Home_LockErrorReport(
     ID BIGINT IDENTITY(1,1) PRIMARY KEY,
     MemberID BIGINT NOT NULL,
@@ -246,6 +283,20 @@ INSERT INTO System_ParamValue(ParamTypeID,ParamValueID,ParamValue,ParamValueName
 INSERT INTO Home_AlarmInfo(InfoType,InfoTypeName,InfoLevel,InfoStatus0Name,InfoStatus1Name,IsAlarm) VALUES (1,N'门未关',1,N'门已关',N'门未关',1)
 INSERT INTO Home_AlarmInfo(InfoType,InfoTypeName,InfoLevel,InfoStatus0Name,InfoStatus1Name,IsAlarm) VALUES (2,N'电池电量',1,N'电量正常',N'电量低',1)
 INSERT INTO Home_AlarmInfo(InfoType,InfoTypeName,InfoLevel,InfoStatus0Name,InfoStatus1Name,IsAlarm) VALUES (3,N'防撬',2,N'正常',N'被撬',1)
+GO
+
+-- The open type's name (System_ParamValue type 6502), then 开门 or 关门 by the first status after.
+CREATE FUNCTION dbo.Get_HomeDoorLockActionContent(
+    @LockOpenType INT,
+    @DoorLockStatusBefore VARCHAR(10),
+    @DoorLockStatusChange VARCHAR(10),
+    @DoorLockStatusAfter VARCHAR(10))
+RETURNS NVARCHAR(100)
+AS
+BEGIN
+    RETURN ISNULL((SELECT ParamValueName FROM System_ParamValue WHERE ParamTypeID = '6502' AND ParamValue = CONVERT(VARCHAR(10), @LockOpenType)), '')
+        + CASE WHEN SUBSTRING(@DoorLockStatusAfter, 1, 1) = '1' THEN N'开门' ELSE N'关门' END
+END
 GO
 
 -- The procedures that LockAPI calls. On failure a procedure selects its message and returns -1;
@@ -614,6 +665,443 @@ BEGIN
     END
     INSERT INTO Home_LockErrorReport(MemberID,TFCardID,LockErrorContent,BStatus,OpDate,OpUserID)
     VALUES (@MemberID,0,@LockErrorContent,0,GETDATE(),0)
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE Home_Lock_UpdateLockStatus
+    @TFCardID BIGINT,
+    @DoorLockStatus VARCHAR(10),
+    @DoorLockValidStatus VARCHAR(10),
+    @StatusType TINYINT,
+    @UserID BIGINT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @LockID BIGINT
+    SELECT @LockID = LockID FROM Home_Lock WHERE TFCardID = @TFCardID
+    IF @LockID IS NULL
+    BEGIN
+        SELECT N'门锁不存在！'
+        RETURN -1
+    END
+    UPDATE Home_Lock SET DoorLockStatus = @DoorLockStatus, DoorLockValidStatus = @DoorLockValidStatus WHERE LockID = @LockID
+    INSERT INTO Home_LockStatusHistory(LockID,TFCardID,StatusType,DoorLockStatus,DoorLockValidStatus,CreateDate,CreateUserID)
+    VALUES (@LockID,@TFCardID,@StatusType,@DoorLockStatus,@DoorLockValidStatus,GETDATE(),@UserID)
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE Home_Lock_UpdateLockStatusAll
+    @TFCardID BIGINT,
+    @DoorLockStatus VARCHAR(10),
+    @DoorLockValidStatus VARCHAR(10),
+    @DoorLockStatus1 VARCHAR(10),
+    @DoorLockValidStatus1 VARCHAR(10),
+    @DoorLockStatus2 VARCHAR(10),
+    @DoorLockValidStatus2 VARCHAR(10),
+    @AnalogValid1 TINYINT,
+    @AnalogValue1 DECIMAL(18,2),
+    @AnalogValid2 TINYINT,
+    @AnalogValue2 DECIMAL(18,2),
+    @AnalogValid3 TINYINT,
+    @AnalogValue3 DECIMAL(18,2),
+    @AnalogValid4 TINYINT,
+    @AnalogValue4 DECIMAL(18,2),
+    @UserID BIGINT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @LockID BIGINT
+    SELECT @LockID = LockID FROM Home_Lock WHERE TFCardID = @TFCardID
+    IF @LockID IS NULL
+    BEGIN
+        SELECT N'门锁不存在！'
+        RETURN -1
+    END
+    UPDATE Home_Lock
+    SET DoorLockStatus = @DoorLockStatus, DoorLockValidStatus = @DoorLockValidStatus,
+        DoorLockStatus1 = @DoorLockStatus1, DoorLockValidStatus1 = @DoorLockValidStatus1,
+        DoorLockStatus2 = @DoorLockStatus2, DoorLockValidStatus2 = @DoorLockValidStatus2,
+        AnalogValid1 = @AnalogValid1, AnalogValue1 = @AnalogValue1, AnalogValid2 = @AnalogValid2, AnalogValue2 = @AnalogValue2,
+        AnalogValid3 = @AnalogValid3, AnalogValue3 = @AnalogValue3, AnalogValid4 = @AnalogValid4, AnalogValue4 = @AnalogValue4
+    WHERE LockID = @LockID
+    INSERT INTO Home_LockStatusHistory(LockID,TFCardID,StatusType,DoorLockStatus,DoorLockValidStatus,CreateDate,CreateUserID)
+    VALUES (@LockID,@TFCardID,0,@DoorLockStatus,@DoorLockValidStatus,GETDATE(),@UserID)
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE Home_Lock_HomeQueryLockStatusInfo
+    @MobilePhone VARCHAR(100),
+    @TFCardID BIGINT,
+    @StatusType TINYINT,
+    @PageIndex INT,
+    @PageSize INT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @Allowed INT
+    EXEC @Allowed = Home_Lock_CheckMemberLock @MobilePhone, @TFCardID
+    IF @Allowed < 0
+        RETURN -1
+    SELECT t.*
+    FROM
+    (
+        SELECT ID, TFCardID, StatusType, DoorLockStatus, DoorLockValidStatus, CreateDate,
+               ROW_NUMBER() OVER (ORDER BY CreateDate DESC, ID DESC) AS RowNo
+        FROM Home_LockStatusHistory
+        WHERE TFCardID = @TFCardID AND StatusType = @StatusType
+    ) t
+    WHERE t.RowNo BETWEEN (@PageIndex - 1) * @PageSize + 1 AND @PageIndex * @PageSize
+    ORDER BY t.RowNo
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE Home_Lock_HomeQueryLockAlarmHistory
+    @MobilePhone VARCHAR(100),
+    @TFCardID BIGINT,
+    @PageIndex INT,
+    @PageSize INT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @Allowed INT
+    EXEC @Allowed = Home_Lock_CheckMemberLock @MobilePhone, @TFCardID
+    IF @Allowed < 0
+        RETURN -1
+    SELECT t.*
+    FROM
+    (
+        SELECT h.ID, h.TFCardID, h.InfoType, i.InfoTypeName, h.InfoLevel, h.InfoStatus,
+               CASE WHEN h.InfoStatus = 1 THEN i.InfoStatus1Name ELSE i.InfoStatus0Name END AS InfoStatusName,
+               h.IsAlarm, h.IsGPRS, h.CreateDate,
+               ROW_NUMBER() OVER (ORDER BY h.CreateDate DESC, h.ID DESC) AS RowNo
+        FROM Home_AlarmHistory h
+            LEFT JOIN Home_AlarmInfo i ON i.InfoType = h.InfoType
+        WHERE h.TFCardID = @TFCardID
+    ) t
+    WHERE t.RowNo BETWEEN (@PageIndex - 1) * @PageSize + 1 AND @PageIndex * @PageSize
+    ORDER BY t.RowNo
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE Home_Lock_InsertLockStatusPush
+    @TFCardID BIGINT,
+    @PushContent VARCHAR(1000),
+    @PushType INT,
+    @PushInfoNo INT,
+    @UserID BIGINT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @LockID BIGINT
+    SELECT @LockID = LockID FROM Home_Lock WHERE TFCardID = @TFCardID
+    IF @LockID IS NULL
+    BEGIN
+        SELECT N'门锁不存在！'
+        RETURN -1
+    END
+    INSERT INTO Home_LockStatusPush(TFCardID,MemberID,PushType,PushInfoNo,PushContent,CreateDate,CreateUserID)
+    SELECT @TFCardID, r.MemberID, @PushType, @PushInfoNo, @PushContent, GETDATE(), @UserID
+    FROM Home_FamilyMember_Re_Lock r
+    WHERE r.LockID = @LockID
+      AND NOT EXISTS (SELECT 1 FROM Home_MemberPush p
+                      WHERE p.MemberID = r.MemberID AND p.TFCardID = @TFCardID AND p.PushType = @PushType
+                        AND p.PushInfoNo = @PushInfoNo AND p.IsPush = 0)
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE Home_Lock_HomeQueryIsPushList
+    @MobilePhone VARCHAR(100),
+    @TFCardID BIGINT,
+    @PushType TINYINT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @MemberID BIGINT
+    SELECT @MemberID = MemberID FROM Home_FamilyMember WHERE MobilePhone = @MobilePhone
+    SELECT a.InfoType AS PushInfoNo, a.InfoTypeName,
+           ISNULL((SELECT p.IsPush FROM Home_MemberPush p
+                   WHERE p.MemberID = @MemberID AND p.TFCardID = @TFCardID AND p.PushType = @PushType
+                     AND p.PushInfoNo = a.InfoType), 1) AS IsPush
+    FROM Home_AlarmInfo a
+    ORDER BY a.InfoType
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE Home_Lock_HomeSetIsPush
+    @MobilePhone VARCHAR(100),
+    @TFCardID BIGINT,
+    @PushType INT,
+    @PushInfoNo INT,
+    @IsPush TINYINT,
+    @UserID BIGINT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @MemberID BIGINT
+    SELECT @MemberID = MemberID FROM Home_FamilyMember WHERE MobilePhone = @MobilePhone
+    IF @MemberID IS NULL
+    BEGIN
+        SELECT N'该用户不存在！'
+        RETURN -1
+    END
+    IF EXISTS (SELECT 1 FROM Home_MemberPush
+               WHERE MemberID = @MemberID AND TFCardID = @TFCardID AND PushType = @PushType AND PushInfoNo = @PushInfoNo)
+        UPDATE Home_MemberPush SET IsPush = @IsPush, UpdateDate = GETDATE(), UpdateUserID = @UserID
+        WHERE MemberID = @MemberID AND TFCardID = @TFCardID AND PushType = @PushType AND PushInfoNo = @PushInfoNo
+    ELSE
+        INSERT INTO Home_MemberPush(MemberID,TFCardID,PushType,PushInfoNo,IsPush,UpdateDate,UpdateUserID)
+        VALUES (@MemberID,@TFCardID,@PushType,@PushInfoNo,@IsPush,GETDATE(),@UserID)
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE Home_Lock_AddLocalUser
+    @TFCardID BIGINT,
+    @LockLocalUserID BIGINT,
+    @LockOpenType VARCHAR(10),
+    @LocalUserStatus TINYINT,
+    @LocalUserRight TINYINT,
+    @ValidityDate VARCHAR(20),
+    @CardNoLength INT,
+    @CardNo VARCHAR(100),
+    @UserID BIGINT
+AS
+BEGIN
+    SET NOCOUNT ON
+    IF NOT EXISTS (SELECT 1 FROM Home_Lock WHERE TFCardID = @TFCardID)
+    BEGIN
+        SELECT N'门锁不存在！'
+        RETURN -1
+    END
+    IF EXISTS (SELECT 1 FROM Home_LockLocalUser
+               WHERE TFCardID = @TFCardID AND LockLocalUserID = @LockLocalUserID AND LockOpenType = @LockOpenType)
+        UPDATE Home_LockLocalUser
+        SET LocalUserStatus = @LocalUserStatus, LocalUserRight = @LocalUserRight, ValidityDate = @ValidityDate,
+            CardNoLength = @CardNoLength, CardNo = @CardNo
+        WHERE TFCardID = @TFCardID AND LockLocalUserID = @LockLocalUserID AND LockOpenType = @LockOpenType
+    ELSE
+        INSERT INTO Home_LockLocalUser(TFCardID,LockLocalUserID,LockOpenType,LocalUserStatus,LocalUserRight,ValidityDate,CardNoLength,CardNo,MemberID,CreateDate,CreateUserID)
+        VALUES (@TFCardID,@LockLocalUserID,@LockOpenType,@LocalUserStatus,@LocalUserRight,@ValidityDate,@CardNoLength,@CardNo,0,GETDATE(),@UserID)
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE Home_Lock_DeleteLocalUser
+    @TFCardID BIGINT,
+    @LockLocalUserID BIGINT,
+    @LockOpenType VARCHAR(10),
+    @UserID BIGINT
+AS
+BEGIN
+    SET NOCOUNT ON
+    IF NOT EXISTS (SELECT 1 FROM Home_LockLocalUser
+                   WHERE TFCardID = @TFCardID AND LockLocalUserID = @LockLocalUserID AND LockOpenType = @LockOpenType)
+    BEGIN
+        SELECT N'本地用户不存在！'
+        RETURN -1
+    END
+    DELETE FROM Home_LockLocalUser WHERE TFCardID = @TFCardID AND LockLocalUserID = @LockLocalUserID AND LockOpenType = @LockOpenType
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE Home_Lock_HomeBindLockLocalUser
+    @MainMemberMobilePhone VARCHAR(100),
+    @MobilePhone VARCHAR(100),
+    @TFCardID BIGINT,
+    @LockLocalUserID BIGINT,
+    @OperationType TINYINT,
+    @UserID BIGINT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @MemberID BIGINT
+    SELECT @MemberID = m.MemberID
+    FROM Home_FamilyMember m
+        JOIN Home_FamilyMember h ON h.FamilyID = m.FamilyID
+    WHERE h.MobilePhone = @MainMemberMobilePhone AND h.MemberType = 1 AND m.MobilePhone = @MobilePhone
+    IF @MemberID IS NULL
+    BEGIN
+        SELECT N'该成员不是您的家庭成员！'
+        RETURN -1
+    END
+    IF NOT EXISTS (SELECT 1 FROM Home_LockLocalUser WHERE TFCardID = @TFCardID AND LockLocalUserID = @LockLocalUserID)
+    BEGIN
+        SELECT N'本地用户不存在！'
+        RETURN -1
+    END
+    IF @OperationType = 1
+    BEGIN
+        UPDATE Home_LockLocalUser SET MemberID = @MemberID WHERE TFCardID = @TFCardID AND LockLocalUserID = @LockLocalUserID
+        UPDATE Home_FamilyMember SET IsLockLocalUser = 1 WHERE MemberID = @MemberID
+    END
+    IF @OperationType = 2
+        UPDATE Home_LockLocalUser SET MemberID = 0 WHERE TFCardID = @TFCardID AND LockLocalUserID = @LockLocalUserID
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE Home_Lock_HomeQueryLockLocalUser
+    @MainMemberMobilePhone VARCHAR(100),
+    @TFCardID BIGINT,
+    @IsBindMember TINYINT
+AS
+BEGIN
+    SET NOCOUNT ON
+    IF NOT EXISTS (SELECT 1 FROM Home_FamilyMember WHERE MobilePhone = @MainMemberMobilePhone AND MemberType = 1)
+    BEGIN
+        SELECT N'户主不存在！'
+        RETURN -1
+    END
+    SELECT u.TFCardID, u.LockLocalUserID, u.LockOpenType,
+           (SELECT p.ParamValueName FROM System_ParamValue p WHERE p.ParamTypeID = '6502' AND p.ParamValue = u.LockOpenType) AS LockOpenTypeName,
+           u.LocalUserStatus, u.LocalUserRight, u.ValidityDate, u.CardNoLength, u.CardNo, u.MemberID, m.MemberName
+    FROM Home_LockLocalUser u
+        LEFT JOIN Home_FamilyMember m ON m.MemberID = u.MemberID
+    WHERE u.TFCardID = @TFCardID AND (@IsBindMember <> 1 OR u.MemberID <> 0)
+    ORDER BY u.LockLocalUserID, u.LockOpenType
+    RETURN 1
+END
+GO
+
+-- MemberID 0 takes the member bound to the lock's local user.
+CREATE PROCEDURE Home_Lock_AddLockOpenUser
+    @TFCardID BIGINT,
+    @MemberID BIGINT,
+    @LockLocalUserID BIGINT,
+    @LockOpenType VARCHAR(10),
+    @OpenTime VARCHAR(20),
+    @DoorLockValidStatus VARCHAR(10),
+    @DoorLockStatusBefore VARCHAR(10),
+    @DoorLockStatusChange VARCHAR(10),
+    @DoorLockStatusAfter VARCHAR(10),
+    @IsGPRS TINYINT,
+    @UserID BIGINT
+AS
+BEGIN
+    SET NOCOUNT ON
+    IF NOT EXISTS (SELECT 1 FROM Home_Lock WHERE TFCardID = @TFCardID)
+    BEGIN
+        SELECT N'门锁不存在！'
+        RETURN -1
+    END
+    IF @MemberID = 0
+        SELECT @MemberID = MemberID FROM Home_LockLocalUser
+        WHERE TFCardID = @TFCardID AND LockLocalUserID = @LockLocalUserID AND LockOpenType = @LockOpenType
+    INSERT INTO Home_LockOpenHistory(TFCardID,MemberID,LockLocalUserID,LockOpenType,OpenTime,DoorLockValidStatus,
+        DoorLockStatusBefore,DoorLockStatusChange,DoorLockStatusAfter,IsGPRS,CreateDate,CreateUserID)
+    VALUES (@TFCardID,@MemberID,@LockLocalUserID,@LockOpenType,@OpenTime,@DoorLockValidStatus,
+        @DoorLockStatusBefore,@DoorLockStatusChange,@DoorLockStatusAfter,@IsGPRS,GETDATE(),@UserID)
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE Home_Lock_HomeQueryLockOpenHistory
+    @MobilePhone VARCHAR(100),
+    @TFCardID BIGINT,
+    @PageIndex INT,
+    @PageSize INT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @Allowed INT
+    EXEC @Allowed = Home_Lock_CheckMemberLock @MobilePhone, @TFCardID
+    IF @Allowed < 0
+        RETURN -1
+    SELECT t.*
+    FROM
+    (
+        SELECT o.ID, o.TFCardID, o.MemberID, m.MemberName, o.LockLocalUserID, o.LockOpenType,
+               (SELECT p.ParamValueName FROM System_ParamValue p WHERE p.ParamTypeID = '6502' AND p.ParamValue = o.LockOpenType) AS LockOpenTypeName,
+               dbo.Get_HomeDoorLockActionContent(CAST(o.LockOpenType AS INT), o.DoorLockStatusBefore, o.DoorLockStatusChange, o.DoorLockStatusAfter) AS DoorLockActionContent,
+               o.OpenTime, o.DoorLockValidStatus, o.IsGPRS,
+               ROW_NUMBER() OVER (ORDER BY o.OpenTime DESC, o.ID DESC) AS RowNo
+        FROM Home_LockOpenHistory o
+            LEFT JOIN Home_FamilyMember m ON m.MemberID = o.MemberID
+        WHERE o.TFCardID = @TFCardID
+    ) t
+    WHERE t.RowNo BETWEEN (@PageIndex - 1) * @PageSize + 1 AND @PageIndex * @PageSize
+    ORDER BY t.RowNo
+    RETURN 1
+END
+GO
+
+-- A command within 5 seconds (5 / 86400 of a day) of the last opening is refused.
+CREATE PROCEDURE Home_Lock_JudgeCommandIsInTime
+    @TFCardID BIGINT,
+    @UserID BIGINT
+AS
+BEGIN
+    SET NOCOUNT ON
+    IF EXISTS (SELECT 1 FROM Home_Lock WHERE TFCardID = @TFCardID AND LastOpenTime > GETDATE() - 5 / 86400.0)
+    BEGIN
+        SELECT N'操作过于频繁，请稍后再试！'
+        RETURN -1
+    END
+    RETURN 1
+END
+GO
+
+-- A query within 5 seconds of the last one is refused; one let through is the new last query.
+CREATE PROCEDURE Home_Lock_JudgeQueryIsInTime
+    @TFCardID BIGINT,
+    @UserID BIGINT
+AS
+BEGIN
+    SET NOCOUNT ON
+    IF EXISTS (SELECT 1 FROM Home_Lock WHERE TFCardID = @TFCardID AND LastQueryTime > GETDATE() - 5 / 86400.0)
+    BEGIN
+        SELECT N'查询过于频繁，请稍后再试！'
+        RETURN -1
+    END
+    UPDATE Home_Lock SET LastQueryTime = GETDATE() WHERE TFCardID = @TFCardID
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE Home_Lock_HomeAddAnalogHistory
+    @TFCardID BIGINT,
+    @AnalogNo INT,
+    @ValueStatus TINYINT,
+    @AnalogValue DECIMAL(18,2),
+    @UserID BIGINT
+AS
+BEGIN
+    SET NOCOUNT ON
+    IF NOT EXISTS (SELECT 1 FROM Home_Lock WHERE TFCardID = @TFCardID)
+    BEGIN
+        SELECT N'门锁不存在！'
+        RETURN -1
+    END
+    INSERT INTO Home_AnalogHistory(TFCardID,AnalogNo,ValueStatus,AnalogValue,CreateDate,CreateUserID)
+    VALUES (@TFCardID,@AnalogNo,@ValueStatus,@AnalogValue,GETDATE(),@UserID)
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE Home_Lock_HomeQueryLockInfoForBind
+    @TFCardID BIGINT
+AS
+BEGIN
+    SET NOCOUNT ON
+    IF NOT EXISTS (SELECT 1 FROM Home_Lock WHERE TFCardID = @TFCardID)
+    BEGIN
+        SELECT N'门锁不存在！'
+        RETURN -1
+    END
+    SELECT c.TFCardID, c.TFCardNumber, c.TFCardPublicKey, c.ZigbeeNetID, c.ZigbeeID, l.IsBind, l.BindNo,
+           ct.TFCardID AS ControllerTFCardID
+    FROM Home_Lock l
+        JOIN Home_TFCard c ON c.TFCardID = l.TFCardID
+        LEFT JOIN Home_Controller ct ON ct.ControllerID = l.ControllerID
+    WHERE l.TFCardID = @TFCardID
     RETURN 1
 END
 GO

@@ -262,9 +262,12 @@ namespace COSystemLib
         /// <summary>CREATE FUNCTION … RETURNS type AS BEGIN RETURN expression END, as a PostgreSQL SQL function.</summary>
         private void CreateFunction(CreateFunctionStatement function)
         {
-            if (!(function.ReturnType is ScalarFunctionReturnType returnType)
-                || function.StatementList.Statements.Count != 1
-                || !(function.StatementList.Statements[0] is ReturnStatement body))
+            IList<TSqlStatement> statements = function.StatementList.Statements;
+            if (statements.Count == 1 && statements[0] is BeginEndBlockStatement block)
+            {
+                statements = block.StatementList.Statements;
+            }
+            if (!(function.ReturnType is ScalarFunctionReturnType returnType) || statements.Count != 1 || !(statements[0] is ReturnStatement body))
             {
                 throw new InvalidOperationException("Only a scalar function whose body is one RETURN is supported.");
             }
