@@ -118,7 +118,7 @@ namespace COSystemLib
 
         public int RunProc(string name, ParameterList paras)
         {
-            return Call(name, p => paras.Items.Where(a => Same(a.Name, p.VariableName.Value)).Select(a => (object)a.Value).DefaultIfEmpty(DBNull.Value).First());
+            return Call(name, p => paras.Items.FirstOrDefault(a => Same(a.Name, p.VariableName.Value)).Value);
         }
 
         private int Call(string name, Func<ProcedureParameter, object> argument)
@@ -138,12 +138,7 @@ namespace COSystemLib
             foreach (ProcedureParameter p in procedure.Parameters)
             {
                 NpgsqlDbType type = TypeOf(p.DataType);
-                object value = argument(p);
-                if (value == DBNull.Value && p.Value != null)
-                {
-                    value = Evaluate(p.Value, scope);
-                }
-                scope[p.VariableName.Value] = new Variable { Type = type, Value = Convert(value, type) };
+                scope[p.VariableName.Value] = new Variable { Type = type, Value = Convert(argument(p), type) };
             }
             return Walk(procedure.StatementList.Statements, scope) ?? 0;
         }
