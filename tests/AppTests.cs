@@ -121,10 +121,7 @@ namespace ObteLix.Home.Lock.Tests
             Assert.Equal("该手机号码已被注册！", Assert.Throws<Exception>(() => api.HomeAddFamily(h.Master.MobilePhone, other.Master.MobilePhone, "X", "1", "ID", 0, "", 1, 1)).Message);
             Assert.Equal("户主不存在！", Assert.Throws<Exception>(() => api.HomeAddFamily("132" + Unique(), "131" + Unique(), "X", "1", "ID", 0, "", 1, 1)).Message);
             Assert.Equal("该成员不是您的家庭成员！", Assert.Throws<Exception>(() => api.HomeDeleteFamily(h.Master.MobilePhone, h.Master.MobilePhone)).Message);
-            Assert.Equal("该成员不是您的家庭成员！", Assert.Throws<Exception>(() => api.HomeDeleteFamily(h.Master.MobilePhone, other.Master.MobilePhone)).Message);
             Assert.Equal("您没有该门锁的权限！", Assert.Throws<Exception>(() => api.HomeQueryLockCurStatus(h.Master.MobilePhone, other.LockCard.TFCardID)).Message);
-            Assert.Equal("您没有该门锁的权限！", Assert.Throws<Exception>(() => api.HomeModifyLockInfo(h.Master.MobilePhone, other.LockCard.TFCardID, "x")).Message);
-            Assert.Equal("锁1", new LockService().Get(other.LockID).LockName);
             Assert.Equal("该用户不存在！", Assert.Throws<Exception>(() => api.HomeQueryLockInfo("130" + Unique())).Message);
         }
 

@@ -187,10 +187,14 @@ namespace COSystemLib
                         }
                         break;
                     case IfStatement ifStatement:
-                        var predicate = new NpgsqlCommand();
                         // The text between IF and its statement: ScriptDom leaves EXISTS out of an ExistsPredicate.
-                        predicate.CommandText = "SELECT CASE WHEN " + Text(ifStatement, Binder(predicate, scope), new[] { (ifStatement.FirstTokenIndex, ifStatement.FirstTokenIndex + 1), (ifStatement.ThenStatement.FirstTokenIndex, ifStatement.LastTokenIndex + 1) }) + " THEN 1 ELSE 0 END";
-                        TSqlStatement branch = System.Convert.ToInt32(Scalar(predicate)) == 1 ? ifStatement.ThenStatement : ifStatement.ElseStatement;
+                        var skip = new[] { (ifStatement.FirstTokenIndex, ifStatement.FirstTokenIndex + 1), (ifStatement.ThenStatement.FirstTokenIndex, ifStatement.LastTokenIndex + 1) };
+                        object holds;
+                        using (var command = Command(ifStatement, scope, skip, "SELECT CASE WHEN ", " THEN 1 ELSE 0 END"))
+                        {
+                            holds = command.ExecuteScalar();
+                        }
+                        TSqlStatement branch = System.Convert.ToInt32(holds) == 1 ? ifStatement.ThenStatement : ifStatement.ElseStatement;
                         if (branch != null)
                         {
                             code = Walk(new[] { branch }, scope);
@@ -283,25 +287,16 @@ namespace COSystemLib
             {
                 return Find(scope, variable.Name).Value;
             }
-            var command = new NpgsqlCommand();
-            command.CommandText = "SELECT " + Text(expression, Binder(command, scope));
-            return Scalar(command);
-        }
-
-        private object Scalar(NpgsqlCommand command)
-        {
-            using (command)
+            using (var command = Command(expression, scope, null, "SELECT "))
             {
-                command.Connection = connection;
-                object value = command.ExecuteScalar();
-                return value ?? DBNull.Value;
+                return command.ExecuteScalar() ?? DBNull.Value;
             }
         }
 
-        private NpgsqlCommand Command(TSqlFragment fragment, Dictionary<string, Variable> scope, IEnumerable<(int From, int To)> skip = null)
+        private NpgsqlCommand Command(TSqlFragment fragment, Dictionary<string, Variable> scope, IEnumerable<(int From, int To)> skip = null, string before = "", string after = "")
         {
             var command = new NpgsqlCommand { Connection = connection };
-            command.CommandText = Text(fragment, Binder(command, scope), skip);
+            command.CommandText = before + Text(fragment, Binder(command, scope), skip) + after;
             return command;
         }
 
