@@ -61,7 +61,7 @@ namespace ObteLix.Home.Lock.Tests
             var rc = service.AddLock(new TFCardEntity { TFCardType = (int)TFCardType.Lock }, -1);
             Assert.Equal((0, "该家庭不存在！"), (rc.Code, rc.Summary));
 
-            var family = new FamilyEntity { FamilyStreet = "S" + Unique() };
+            var family = new FamilyEntity { FamilyStreet = "S" + Unique(), OpenDate = DateTime.Now };
             Household.Ok(new FamilyService().Save(family));
             rc = service.AddLock(new TFCardEntity { TFCardType = (int)TFCardType.Lock }, family.FamilyID);
             Assert.Equal((0, "该家庭不存在控制器！"), (rc.Code, rc.Summary));

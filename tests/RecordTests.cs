@@ -78,12 +78,13 @@ namespace ObteLix.Home.Lock.Tests
         public void LockTypesAndLockStatusesAreRecorded()
         {
             Household h = Household.Open(Unique());
-            var type = new LockTypeEntity { LockType = "T1", DoorLockValidStatus = "11000000", ControlValidStatus = "10000000", CreateUserID = 1, UpdateUserID = 1 };
+            var type = new LockTypeEntity { LockType = "T1", DoorLockValidStatus = "111100001", ControlValidStatus = "10000000", CreateUserID = 1, UpdateUserID = 1 };
             Household.Ok(new LockTypeDao().Add(type));
             var status = new LockStatusHistoryEntity { LockID = h.LockID, TFCardID = h.LockCard.TFCardID, StatusType = 1, DoorLockStatus = "10000000", DoorLockValidStatus = "11000000", CreateUserID = 1 };
             Household.Ok(new LockStatusHistoryDao().Add(status));
 
-            Assert.Equal("T1", Query("SELECT LockType FROM Home_LockType WHERE LockTypeID = " + type.LockTypeID).Rows[0][0]);
+            var stored = Query("SELECT LockType, DoorLockValidStatus FROM Home_LockType WHERE LockTypeID = " + type.LockTypeID).Rows[0];
+            Assert.Equal(("T1", "11110000"), (stored[0], stored[1]));
             Assert.Equal(h.LockID, Query("SELECT LockID FROM Home_LockStatusHistory WHERE ID = " + status.ID).Rows[0][0]);
         }
 

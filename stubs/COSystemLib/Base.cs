@@ -62,11 +62,17 @@ namespace COSystemLib.Base
 
     public class ParameterList
     {
-        internal readonly List<(string Name, SqlDbType Type, object Value)> Items = new List<(string, SqlDbType, object)>();
+        internal readonly List<(string Name, SqlDbType Type, int Size, object Value)> Items = new List<(string, SqlDbType, int, object)>();
 
         public void addParameter(string name, SqlDbType type, int size, object value)
         {
-            Items.Add((name, type, value));
+            Items.Add((name, type, size, value));
+        }
+
+        /// <summary>The value as the provider sends it: a string longer than a positive size is cut to that size.</summary>
+        internal static object Sent((string Name, SqlDbType Type, int Size, object Value) item)
+        {
+            return item.Value is string text && item.Size > 0 && text.Length > item.Size ? text.Substring(0, item.Size) : item.Value;
         }
     }
 

@@ -109,7 +109,7 @@ namespace COSystemLib
                 foreach (var p in paras.Items)
                 {
                     NpgsqlDbType type = TypeOf(p.Type);
-                    scope[p.Name] = new Variable { Type = type, Value = Convert(p.Value, type) };
+                    scope[p.Name] = new Variable { Type = type, Value = Convert(ParameterList.Sent(p), type) };
                 }
                 Walk(batch.Statements, scope);
             }
@@ -118,7 +118,7 @@ namespace COSystemLib
 
         public int RunProc(string name, ParameterList paras)
         {
-            return Call(name, p => paras.Items.FirstOrDefault(a => Same(a.Name, p.VariableName.Value)).Value);
+            return Call(name, p => ParameterList.Sent(paras.Items.FirstOrDefault(a => Same(a.Name, p.VariableName.Value))));
         }
 
         private int Call(string name, Func<ProcedureParameter, object> argument)
