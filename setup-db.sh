@@ -8,7 +8,12 @@ if [ ! -x /usr/lib/postgresql/15/bin/postgres ]; then
     apt-get update -q
     apt-get install -y -q postgresql
 fi
-pg_ctlcluster 15 main status >/dev/null 2>&1 || pg_ctlcluster 15 main start
+# Asks the socket, not the pid file, and tries again while a server killed with the last session
+# still holds its pid or socket lock files.
+for try in $(seq 30); do
+    pg_isready -q && break
+    pg_ctlcluster 15 main start 2>/dev/null || sleep 1
+done
 PGOPTIONS='--client-min-messages=warning' runuser -u postgres -- psql -q -v ON_ERROR_STOP=1 <<'SQL'
 SELECT 'CREATE ROLE obtelix LOGIN PASSWORD ''obtelix''' WHERE NOT EXISTS (SELECT FROM pg_roles WHERE rolname = 'obtelix')\gexec
 DROP DATABASE IF EXISTS obtelix WITH (FORCE);
