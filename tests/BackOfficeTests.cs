@@ -80,6 +80,12 @@ namespace ObteLix.Home.Lock.Tests
             Assert.Equal((2, 1), (second.ZigbeeNetID, second.ZigbeeID));
             Assert.Equal((2, 2), (card.ZigbeeNetID, card.ZigbeeID));
             Assert.Equal("锁1", new LockService().Get(card.Lock.LockID).LockName);
+
+            var first = new ZigbeeNetIDEntity { FamilyStreet = "S" + Unique() };
+            var next = new ZigbeeNetIDEntity { FamilyStreet = first.FamilyStreet };
+            Household.Ok(new ZigbeeNetIDDao().Add(first));
+            Household.Ok(new ZigbeeNetIDDao().Add(next));
+            Assert.Equal((1, 2), (first.ZigbeeNetID, next.ZigbeeNetID));
         }
 
         [Fact]

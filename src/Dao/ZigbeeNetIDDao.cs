@@ -26,11 +26,11 @@ namespace ObteLix.Home.Lock.Dao
         /// <returns>返回码</returns>
         public ReturnCode Add(ZigbeeNetIDEntity model)
         {
-            // The next value is read from MAX(ZigbeeNetID) in Home_ZigbeeID, not Home_ZigbeeNetID,
-            // so a network with no Zigbee IDs yet does not raise it. A street with none gives 1.
+            // The next value is one above the street's highest network ID in Home_ZigbeeNetID. A
+            // street with none gives 1.
             string sql = @"
 DECLARE @ZigbeeNetID INT
-SET @ZigbeeNetID = (SELECT ISNULL(MAX(ZigbeeNetID),0) + 1 FROM Home_ZigbeeID WHERE FamilyStreet = @FamilyStreet)
+SET @ZigbeeNetID = (SELECT ISNULL(MAX(ZigbeeNetID),0) + 1 FROM Home_ZigbeeNetID WHERE FamilyStreet = @FamilyStreet)
 
 INSERT INTO Home_ZigbeeNetID(FamilyStreet,ZigbeeNetID,CreateDate,CreateUserID)
 VALUES (@FamilyStreet,@ZigbeeNetID,GETDATE(),@CreateUserID)
