@@ -55,6 +55,10 @@ namespace ObteLix.Home.Lock.Service
 				{
 					zigbeeNetID = zigbeeNetIDEntity.ZigbeeNetID;
 				}
+				else
+				{
+					return rc;
+				}
 			}
 			else
 			{
