@@ -129,6 +129,7 @@ namespace ObteLix.Home.Lock.Tests
             Assert.Equal(newer.Family.FamilyID, Assert.Single(new FamilyService().GetList(query, out total)).FamilyID);
             query.MobilePhone = older.Master.MobilePhone;
             query.End = 10;
+            query.EndDate = DateTime.Today;
             Assert.Equal(older.Family.FamilyID, Assert.Single(new FamilyService().GetList(query, out total)).FamilyID);
             query.BeginDate = DateTime.Today.AddDays(1);
             Assert.Empty(new FamilyService().GetList(query, out total));
@@ -218,7 +219,7 @@ namespace ObteLix.Home.Lock.Tests
             Assert.Equal("L" + u, service.Get(h.LockCard.TFCardID).TFCardNumber);
             Assert.Equal(h.ControllerCard.TFCardID, service.GetByControllerID(h.ControllerID).TFCardID);
 
-            var query = new QueryEntity { MemberName = h.Master.MemberName, MobilePhone = h.Master.MobilePhone, BeginDate = DateTime.Today, EndDate = DateTime.Today.AddDays(1), Begin = 1, End = 10 };
+            var query = new QueryEntity { MemberName = h.Master.MemberName, MobilePhone = h.Master.MobilePhone, BeginDate = DateTime.Today, EndDate = DateTime.Today, Begin = 1, End = 10 };
             DataRow controller = Assert.Single(service.GeTFCardList(query, TFCardType.Controller, out int total).Rows.Cast<DataRow>());
             Assert.Equal((h.ControllerCard.TFCardID, h.Master.MobilePhone, "admin", 1), ((long)controller["TFCardID"], controller["MobilePhone"], controller["CreateUserName"], total));
             DataRow lockCard = Assert.Single(service.GeTFCardList(query, TFCardType.Lock, out total).Rows.Cast<DataRow>());

@@ -36,7 +36,7 @@ namespace ObteLix.Home.Lock.Tests
 
             var service = new ErrorReportService();
             Household.Ok(service.ChangeStatus(id, 1));
-            var query = new QueryEntity { MemberName = h.Master.MemberName, MobilePhone = h.Master.MobilePhone, BeginDate = DateTime.Today, EndDate = DateTime.Today.AddDays(1), Begin = 1, End = 10 };
+            var query = new QueryEntity { MemberName = h.Master.MemberName, MobilePhone = h.Master.MobilePhone, BeginDate = DateTime.Today, EndDate = DateTime.Today, Begin = 1, End = 10 };
             var list = service.GetList(query);
             ErrorReportEntity report = Assert.Single(list);
             Assert.Equal((1, id, "门锁打不开", "处理中", h.Master.MemberName), (list.RecodeCount, report.ID, report.LockErrorContent, report.BStatusName, report.MasterName));

@@ -38,7 +38,7 @@ namespace ObteLix.Home.Lock.Dao
             }
             if (query.EndDate.Year != 1900 && query.EndDate.Year != 9999)
             {
-                whereSql += string.Format(" AND a.OpDate <='{0}'", query.EndDate.ToDateString());
+                whereSql += string.Format(" AND a.OpDate <'{0}'", query.EndDate.AddDays(1).ToDateString());
             }
 
 

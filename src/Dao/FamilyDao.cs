@@ -128,7 +128,7 @@ WHERE FamilyID = @FamilyID";
             }
             if (query.EndDate.Year != 1900 && query.EndDate.Year != 9999)
             {
-                whereSql += string.Format(" AND a.OpenDate <='{0}'", query.EndDate.ToDateString());
+                whereSql += string.Format(" AND a.OpenDate <'{0}'", query.EndDate.AddDays(1).ToDateString());
             }
 
             // Address joins the area names of province, city, area and street, then the free

@@ -85,7 +85,7 @@ SELECT @@IDENTITY";
             if (query.EndDate.Year != 1900
                 && query.EndDate.Year != 9999)
             {
-                where += string.Format(" AND a.CreateDate <='{0}'", query.EndDate.ToDateString());
+                where += string.Format(" AND a.CreateDate <'{0}'", query.EndDate.AddDays(1).ToDateString());
             }
             string selectField = string.Empty;
             string joinString = string.Empty;
