@@ -218,6 +218,7 @@ namespace ObteLix.Home.Lock.Tests
             var service = new TFCardService();
             Assert.Equal("L" + u, service.Get(h.LockCard.TFCardID).TFCardNumber);
             Assert.Equal(h.ControllerCard.TFCardID, service.GetByControllerID(h.ControllerID).TFCardID);
+            Household.Ok(new FamilyMemberService().Save(new FamilyMemberEntity { FamilyID = h.Family.FamilyID, MemberName = "Son", MobilePhone = "138" + u }));
 
             var query = new QueryEntity { MemberName = h.Master.MemberName, MobilePhone = h.Master.MobilePhone, BeginDate = DateTime.Today, EndDate = DateTime.Today, Begin = 1, End = 10 };
             DataRow controller = Assert.Single(service.GeTFCardList(query, TFCardType.Controller, out int total).Rows.Cast<DataRow>());

@@ -43,8 +43,7 @@ namespace ObteLix.Home.Lock.Dao
 
 
             // The inner join to the household member of MemberType 1 drops reports whose household
-            // has no such member, while the count query does not join it, so the total can exceed
-            // the rows that can be paged through.
+            // has no such member; the count query joins it too.
             string sql = string.Format(@"
 SELECT t.*
 FROM 
@@ -63,7 +62,7 @@ ORDER BY t.OpDate DESC", whereSql, query.Begin, query.End);
             DataTable dt = new DataTable();
             DataSource.Query(sql, CreateQueryParameters(query), dt);
 
-            sql = "SELECT COUNT(1) FROM Home_LockErrorReport a JOIN dbo.Home_FamilyMember b ON a.MemberID = b.MemberID WHERE 1 = 1" + whereSql;
+            sql = "SELECT COUNT(1) FROM Home_LockErrorReport a JOIN dbo.Home_FamilyMember b ON a.MemberID = b.MemberID JOIN dbo.Home_FamilyMember c ON b.FamilyID = c.FamilyID AND c.MemberType = 1 WHERE 1 = 1" + whereSql;
 
             DataTable dt2 = new DataTable();
             DataSource.Query(sql, CreateQueryParameters(query), dt2);

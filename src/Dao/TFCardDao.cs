@@ -131,12 +131,12 @@ ORDER BY t.CreateDate DESC",
             DataSource.Query(sql, listParams, dt1);
 
 
-            // The count leaves out the MemberType = 1 condition and the user join, so total can
-            // differ from the rows that paging shows.
+            // The count leaves out the user join, so total can differ from the rows that paging
+            // shows.
             sql = string.Format(@"
 SELECT COUNT(1) FROM dbo.Home_TFCard a 
 {0}
-JOIN dbo.Home_FamilyMember c ON b.FamilyID = c.FamilyID
+JOIN dbo.Home_FamilyMember c ON b.FamilyID = c.FamilyID AND c.MemberType = 1
 WHERE 1 = 1 {1}", joinString, where);
             DataTable dt2 = new DataTable();
             DataSource.Query(sql, countParams, dt2);
