@@ -123,7 +123,7 @@ namespace ObteLix.Home.Lock.Tests
             Assert.Equal("本地用户不存在！", Assert.Throws<Exception>(() => api.DeleteLocalUser(card, 7, 2, 1)).Message);
             Assert.Equal("该成员不是您的家庭成员！", Assert.Throws<Exception>(() => api.HomeBindLockLocalUser(h.Master.MobilePhone, other.Master.MobilePhone, card, 7, 1, 1)).Message);
             Assert.Equal("本地用户不存在！", Assert.Throws<Exception>(() => api.HomeBindLockLocalUser(h.Master.MobilePhone, h.Master.MobilePhone, card, 9, 1, 1)).Message);
-            Assert.Equal("户主不存在！", api.HomeQueryLockLocalUser("128" + Unique(), card, 0).Tables[0].Rows[0][0]);
+            Assert.Equal("户主不存在！", Assert.Throws<Exception>(() => api.HomeQueryLockLocalUser("128" + Unique(), card, 0)).Message);
             Assert.Equal(0L, Query("SELECT MemberID FROM Home_LockLocalUser WHERE TFCardID = " + card).Rows[0][0]);
         }
 

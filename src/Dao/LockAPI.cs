@@ -685,6 +685,16 @@ namespace ObteLix.Home.Lock.Dao
             System.Data.DataSet dataReturn = new System.Data.DataSet();
             ReturnCode code = DataSource.RunProc("Home_Lock_HomeQueryLockLocalUser", paramList, dataReturn);
 
+            if (code.Code < 0)
+            {
+                string errorMessage = string.Empty;
+                if (dataReturn != null && dataReturn.Tables.Count > 0 && dataReturn.Tables[0].Rows.Count > 0)
+                {
+                    errorMessage = PublicFuction.CNullToStr(dataReturn.Tables[0].Rows[0][0]);
+                }
+                throw new Exception(errorMessage);
+            }
+
             return dataReturn;
         }
 
@@ -698,6 +708,16 @@ namespace ObteLix.Home.Lock.Dao
 
             System.Data.DataSet dataReturn = new System.Data.DataSet();
             ReturnCode code = DataSource.RunProc("Home_Lock_HomeQueryIsPushList", paramList, dataReturn);
+
+            if (code.Code < 0)
+            {
+                string errorMessage = string.Empty;
+                if (dataReturn != null && dataReturn.Tables.Count > 0 && dataReturn.Tables[0].Rows.Count > 0)
+                {
+                    errorMessage = PublicFuction.CNullToStr(dataReturn.Tables[0].Rows[0][0]);
+                }
+                throw new Exception(errorMessage);
+            }
 
             return dataReturn;
         }
