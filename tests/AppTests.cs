@@ -10,7 +10,7 @@ using Xunit;
 
 namespace ObteLix.Home.Lock.Tests
 {
-    /// <summary>Jobs 16–20 and 27: what the phone app asks of LockAPI for its account, family and locks.</summary>
+    /// <summary>What the phone app asks of LockAPI for its account, family and locks.</summary>
     public class AppTests : DatabaseTest
     {
         private readonly LockAPI api = new LockAPI();

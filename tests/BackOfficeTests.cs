@@ -9,7 +9,7 @@ using Xunit;
 
 namespace ObteLix.Home.Lock.Tests
 {
-    /// <summary>Jobs 1–9: cards, controllers, locks, families and members.</summary>
+    /// <summary>Cards, controllers, locks, families and members.</summary>
     public class BackOfficeTests : DatabaseTest
     {
         [Fact]

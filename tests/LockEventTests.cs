@@ -8,7 +8,7 @@ using Xunit;
 
 namespace ObteLix.Home.Lock.Tests
 {
-    /// <summary>Jobs 21–26, 28 and 29: what the controller server and the app ask of LockAPI for lock events.</summary>
+    /// <summary>What the controller server and the app ask of LockAPI for lock events.</summary>
     public class LockEventTests : DatabaseTest
     {
         private readonly LockAPI api = new LockAPI();

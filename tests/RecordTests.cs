@@ -7,7 +7,7 @@ using Xunit;
 
 namespace ObteLix.Home.Lock.Tests
 {
-    /// <summary>Jobs 10–15: app users, error reports, request log, alarms, lock types and statuses, request numbers.</summary>
+    /// <summary>App users, error reports, request log, alarms, lock types and statuses, request numbers.</summary>
     public class RecordTests : DatabaseTest
     {
         [Fact]
