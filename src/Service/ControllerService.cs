@@ -36,7 +36,7 @@ namespace ObteLix.Home.Lock.Service
 			}
 			else
 			{
-				rc = rc = dao.Add(entity);
+				rc = dao.Add(entity);
 			}
 			return rc;
 		}

@@ -87,7 +87,7 @@ namespace ObteLix.Home.Lock.Service
 				entity.CreateUserID = entity.UpdateUserID = SystemUsers.UserID;
 				entity.ZigbeeNetID = zigbeeNetID;
 				entity.ZigbeeID = zigbeeID;
-				rc = rc = dao.Add(entity);
+				rc = dao.Add(entity);
 			}
 			return rc;
 		}
