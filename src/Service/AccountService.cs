@@ -10,7 +10,7 @@ namespace ObteLix.Home.Lock.Service
 		/// Steps run in order and stop at the first failure, and earlier steps are not undone. Each
 		/// step relies on IDs filled in by the step before, first FamilyID and then MemberID.
 		/// </summary>
-		public ReturnCode NewAccount(FamilyEntity familyEntity, FamilyMemberEntity menmberEntity,long controllerid,long lockid)
+		public ReturnCode NewAccount(FamilyEntity familyEntity, FamilyMemberEntity memberEntity,long controllerid,long lockid)
 		{
 			ReturnCode rc = new ReturnCode();
 			FamilyMemberService fmservice = new FamilyMemberService();
@@ -20,8 +20,8 @@ namespace ObteLix.Home.Lock.Service
 			{
 				return rc;
 			}
-			menmberEntity.FamilyID = familyEntity.FamilyID;
-			rc = fmservice.Save(menmberEntity);
+			memberEntity.FamilyID = familyEntity.FamilyID;
+			rc = fmservice.Save(memberEntity);
 			if (rc.Code != ReturnStatus.Sucess)
 			{
 				return rc;
@@ -31,7 +31,7 @@ namespace ObteLix.Home.Lock.Service
 			{
 				return rc;
 			}
-			rc=new LockService().AddLockToMember(menmberEntity.MemberID,lockid);
+			rc=new LockService().AddLockToMember(memberEntity.MemberID,lockid);
 			return rc;
 			
 		}

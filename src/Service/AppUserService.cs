@@ -14,9 +14,9 @@ namespace ObteLix.Home.Lock.Service
 		/// <summary>
 		/// Passes the paging bounds straight to the DAO; total receives the full row count.
 		/// </summary>
-		public List<AppUserEntity> GetList(string account, int being, int end, out int total)
+		public List<AppUserEntity> GetList(string account, int begin, int end, out int total)
 		{
-			return dao.GetList(account, being, end, out total);
+			return dao.GetList(account, begin, end, out total);
 		}
 	}
 }
