@@ -54,7 +54,7 @@ SELECT @@IDENTITY";
 
             DataTable dt = new DataTable();
             ReturnCode code = DataSource.Query(sql, paras, dt);
-            if (code.Code == 100 && dt.Rows.Count == 1)
+            if (code.Code == ReturnStatus.Sucess && dt.Rows.Count == 1)
             {
                 model.ID = PublicFuction.CNullToInt64(dt.Rows[0][0]);
             }

@@ -31,7 +31,7 @@ select @@IDENTITY";
             paras.addParameter("@AppPublicKey", SqlDbType.VarChar, 500, model.AppPublicKey);
             DataTable dt = new DataTable();
             ReturnCode code = DataSource.Query(sql, paras, dt);
-            if (code.Code == 100 && dt.Rows.Count == 1)
+            if (code.Code == ReturnStatus.Sucess && dt.Rows.Count == 1)
             {
                 model.AppUserID = PublicFuction.CNullToInt64(dt.Rows[0][0]);
             }

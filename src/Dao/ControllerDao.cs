@@ -52,7 +52,7 @@ SELECT @@IDENTITY";
 
             DataTable dt = new DataTable();
             ReturnCode code = DataSource.Query(sql, paras, dt);
-            if (code.Code == 100 && dt.Rows.Count == 1)
+            if (code.Code == ReturnStatus.Sucess && dt.Rows.Count == 1)
             {
                 model.ControllerID = PublicFuction.CNullToInt64(dt.Rows[0][0]);
             }

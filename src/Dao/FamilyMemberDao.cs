@@ -65,7 +65,7 @@ SELECT @MemberID";
             // MemberID is set only when the query reports code 100 and returns exactly one row;
             // otherwise the model keeps its previous MemberID and the caller must check the
             // returned code.
-            if (code.Code == 100 && table.Rows.Count == 1)
+            if (code.Code == ReturnStatus.Sucess && table.Rows.Count == 1)
             {
                 model.MemberID = PublicFuction.CNullToInt64(table.Rows[0][0]);
             }

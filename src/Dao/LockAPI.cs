@@ -634,7 +634,7 @@ namespace ObteLix.Home.Lock.Dao
             paramList.addParameter("@TFCardID", SqlDbType.BigInt, 0, TFCardID);
            
             ReturnCode code = DataSource.Execute(sql, paramList);
-            if (code.Code == 100)
+            if (code.Code == ReturnStatus.Sucess)
             {
                 return true;
             }

@@ -67,7 +67,7 @@ SELECT @@IDENTITY";
             ReturnCode rc = DataSource.Query(sql, parameterlist, Dt);
             // The ID is copied back into the model only on code 100 with exactly one row;
             // otherwise LockID keeps its old value.
-            if (rc.Code == 100 && Dt.Rows.Count == 1)
+            if (rc.Code == ReturnStatus.Sucess && Dt.Rows.Count == 1)
             {
                 model.LockID = PublicFuction.CNullToInt64(Dt.Rows[0][0]);
             }

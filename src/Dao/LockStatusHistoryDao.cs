@@ -45,7 +45,7 @@ select @@IDENTITY";
 
             ReturnCode rc = DataSource.Query(sql, parameterlist, Dt);
             // The new history ID is written back only on success with exactly one row.
-            if (rc.Code == 100 && Dt.Rows.Count == 1)
+            if (rc.Code == ReturnStatus.Sucess && Dt.Rows.Count == 1)
             {
                 model.ID = PublicFuction.CNullToInt64(Dt.Rows[0][0]);
             }

@@ -45,7 +45,7 @@ select @@IDENTITY";
 
             ReturnCode rc = DataSource.Query(sql, parameterlist, Dt);
             // The new LockTypeID is written back only on code 100 with exactly one row.
-            if (rc.Code == 100 && Dt.Rows.Count == 1)
+            if (rc.Code == ReturnStatus.Sucess && Dt.Rows.Count == 1)
             {
                 model.LockTypeID = PublicFuction.CNullToInt64(Dt.Rows[0][0]);
             }

@@ -42,7 +42,7 @@ namespace ObteLix.Home.Lock.Dao
             parameterlist.addParameter("@ReqNum", System.Data.SqlDbType.Int, 0, ReqNum);
 
             ReturnCode rc = DataSource.Execute(sql, parameterlist);
-            if (rc.Code == 100)
+            if (rc.Code == ReturnStatus.Sucess)
             {
                 return true;
             }

@@ -46,7 +46,7 @@ select @@IDENTITY";
             DataTable Dt = new DataTable();
 
             ReturnCode rc = DataSource.Query(sql, parameterlist, Dt);
-            if (rc.Code == 100 && Dt.Rows.Count == 1)
+            if (rc.Code == ReturnStatus.Sucess && Dt.Rows.Count == 1)
             {
                 model.ID = PublicFuction.CNullToInt64(Dt.Rows[0][0]);
             }

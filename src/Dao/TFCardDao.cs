@@ -45,7 +45,7 @@ SELECT @@IDENTITY";
             DataTable Dt = new DataTable();
 
             ReturnCode rc = DataSource.Query(sql, parameterlist, Dt);
-            if (rc.Code == 100 && Dt.Rows.Count == 1)
+            if (rc.Code == ReturnStatus.Sucess && Dt.Rows.Count == 1)
             {
                 model.TFCardID = PublicFuction.CNullToInt64(Dt.Rows[0][0]);
             }

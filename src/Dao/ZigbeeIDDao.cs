@@ -43,7 +43,7 @@ SELECT @ZigbeeID";
             DataTable Dt = new DataTable();
 
             ReturnCode rc = DataSource.Query(sql, parameterlist, Dt);
-            if (rc.Code == 100 && Dt.Rows.Count == 1)
+            if (rc.Code == ReturnStatus.Sucess && Dt.Rows.Count == 1)
             {
                 // The model gets the computed ZigbeeID, not an identity value.
                 model.ZigbeeID = PublicFuction.CNullToInt(Dt.Rows[0][0]);

@@ -42,7 +42,7 @@ select @ZigbeeNetID";
             DataTable Dt = new DataTable();
 
             ReturnCode rc = DataSource.Query(sql, parameterlist, Dt);
-            if (rc.Code == 100 && Dt.Rows.Count == 1)
+            if (rc.Code == ReturnStatus.Sucess && Dt.Rows.Count == 1)
             {
                 // The model gets the computed network ID.
                 model.ZigbeeNetID = PublicFuction.CNullToInt(Dt.Rows[0][0]);
