@@ -122,12 +122,12 @@ where a.TFCardID = @TFCardID
 ";
             ParameterList parameterlist = new ParameterList();
             parameterlist.addParameter("@TFCardID", System.Data.SqlDbType.BigInt, 0, TFCardID);
-            DataTable ScenceDataTable = new DataTable();
-            DataSource.Query(sql, parameterlist, ScenceDataTable);
-            if (ScenceDataTable != null && ScenceDataTable.Rows.Count > 0)
+            DataTable dataTable = new DataTable();
+            DataSource.Query(sql, parameterlist, dataTable);
+            if (dataTable != null && dataTable.Rows.Count > 0)
             {
-                string IPAddress = PublicFuction.CNullToStr(ScenceDataTable.Rows[0]["IPAddress"]);
-                string Port = PublicFuction.CNullToStr(ScenceDataTable.Rows[0]["Port"]);
+                string IPAddress = PublicFuction.CNullToStr(dataTable.Rows[0]["IPAddress"]);
+                string Port = PublicFuction.CNullToStr(dataTable.Rows[0]["Port"]);
                 if (IPAddress != "")
                 {
                     url = "http://" + IPAddress;
@@ -156,12 +156,12 @@ where b.TFCardID = @TFCardID
 ";
             ParameterList parameterlist = new ParameterList();
             parameterlist.addParameter("@TFCardID", System.Data.SqlDbType.BigInt, 0, TFCardID);
-            DataTable ScenceDataTable = new DataTable();
-            DataSource.Query(sql, parameterlist, ScenceDataTable);
-            if (ScenceDataTable != null && ScenceDataTable.Rows.Count > 0)
+            DataTable dataTable = new DataTable();
+            DataSource.Query(sql, parameterlist, dataTable);
+            if (dataTable != null && dataTable.Rows.Count > 0)
             {
-                string IPAddress = PublicFuction.CNullToStr(ScenceDataTable.Rows[0]["IPAddress"]);
-                string Port = PublicFuction.CNullToStr(ScenceDataTable.Rows[0]["Port"]);
+                string IPAddress = PublicFuction.CNullToStr(dataTable.Rows[0]["IPAddress"]);
+                string Port = PublicFuction.CNullToStr(dataTable.Rows[0]["Port"]);
                 if (IPAddress != "")
                 {
                     url = "http://" + IPAddress;
