@@ -675,12 +675,10 @@ namespace ObteLix.Home.Lock.Dao
         // 家庭成员锁本地用户查询
         public DataSet HomeQueryLockLocalUser(string MainMemberMobilePhone, long TFCardID, byte IsBindMember)
         {
-            // IsBindMember is already a byte, so CNullToInt only widens it for the TinyInt
-            // parameter.
             ParameterList paramList = new ParameterList();
             paramList.addParameter("@MainMemberMobilePhone", SqlDbType.VarChar, 100, MainMemberMobilePhone);
             paramList.addParameter("@TFCardID", SqlDbType.BigInt, 0, TFCardID);
-            paramList.addParameter("@IsBindMember", SqlDbType.TinyInt, 0, PublicFuction.CNullToInt(IsBindMember));
+            paramList.addParameter("@IsBindMember", SqlDbType.TinyInt, 0, IsBindMember);
 
             System.Data.DataSet dataReturn = new System.Data.DataSet();
             ReturnCode code = DataSource.RunProc("Home_Lock_HomeQueryLockLocalUser", paramList, dataReturn);
@@ -984,10 +982,6 @@ namespace ObteLix.Home.Lock.Dao
             return code;
         }
 
-        /// <summary>
-        /// The declared return type is ReturnCode, but the method returns a DataTable. It compiles
-        /// only if DataTable converts implicitly to ReturnCode.
-        /// </summary>
         public DataTable HomeQueryLockInfoForBind(long TFCardID)
         {
             ParameterList paramList = new ParameterList();
